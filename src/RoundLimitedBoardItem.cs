@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RoundLimitedBoardItem : BoardItem
+{
+	public int maxRounds;
+	public int currentRounds;
+}
