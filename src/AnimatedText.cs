@@ -24,6 +24,7 @@ public class AnimatedText : MonoBehaviour
     public void SetText(string text)
     {
         textComponent.text = text;
+        Shake();
     }
 
     /// <summary>
@@ -33,6 +34,7 @@ public class AnimatedText : MonoBehaviour
     public void SetText(int value)
     {
         textComponent.text = value.ToString();
+        Shake();
     }
 
     /// <summary>
