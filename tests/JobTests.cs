@@ -64,9 +64,8 @@ public class JobTests : Play
         Host.Run("wait 0.3");
         Assert.Equal(-1080f, PositionOf("Pages").x);
 
-        foreach (var panel in new[] { "Settings", "HowToPlay" })
+        foreach (var (panel, name) in new[] { ("Settings", "Settings"), ("HowToPlay", "How To Play") })
         {
-            var name = panel == "Settings" ? "Settings" : "How To Play";
             Host.Run("click \"UI Controller\" Show" + panel);
             Assert.NotNull(GameObject.Find(name));
             Host.Run("click \"UI Controller\" Hide" + panel);

@@ -15,6 +15,15 @@ namespace UnityEngine.Events
         public void AddListener(Action<T> call) => listeners.Add(call);
 
         public void Invoke(T value) => listeners.ForEach(listener => listener(value));
+
+        // Sets a control's value and tells the listeners, when it changes.
+        internal void Change(ref T field, T value)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+                return;
+            field = value;
+            Invoke(value);
+        }
     }
 }
 
@@ -38,13 +47,7 @@ namespace UnityEngine.UI
         public float value
         {
             get => current;
-            set
-            {
-                if (current == value)
-                    return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
+            set => onValueChanged.Change(ref current, value);
         }
     }
 
@@ -56,13 +59,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => on;
-            set
-            {
-                if (on == value)
-                    return;
-                on = value;
-                onValueChanged.Invoke(value);
-            }
+            set => onValueChanged.Change(ref on, value);
         }
     }
 }
