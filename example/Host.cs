@@ -99,6 +99,10 @@ public static partial class Host
         foreach (var o in Engine.ActiveObjects)
         {
             var line = o.name + " " + o.transform.position;
+            if (o.transform.localScale.ToString() != Vector3.one.ToString())
+                line += " scale " + o.transform.localScale;
+            if (o.transform.eulerAngles.ToString() != Vector3.zero.ToString())
+                line += " rotation " + o.transform.eulerAngles;
             if (o.GetComponent<Text>() is Text text)
                 line += " text \"" + text.text.Replace("\n", "\\n") + "\"";
             if (o.GetComponent<TextMesh>() is TextMesh mesh)

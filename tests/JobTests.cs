@@ -287,8 +287,8 @@ public class JobTests : Play
         Open(1);
         Host.Run("click Score SetText hello");
         Assert.Equal("hello", TextOf("Score"));
-        Host.Run("wait 0.05");
-        Assert.NotEqual(1f, GameObject.Find("Score").transform.localScale.x);
+        Host.Run("wait 0.03");
+        Assert.True(Math.Abs(GameObject.Find("Score").transform.localScale.x - 1) > 0.1f);
         Host.Run("wait 0.2");
         Assert.Equal(1f, GameObject.Find("Score").transform.localScale.x);
         Find<AnimatedText>("Score").SetText(42);
