@@ -90,6 +90,7 @@ public class UIController : MonoBehaviour
 
     public void ShowGameOverPanel()
     {
+        gameOverPanel.transform.parent.gameObject.SetActive(true);
         gameOverPanel.SetActive(true);
     }
 

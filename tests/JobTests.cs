@@ -207,6 +207,8 @@ public class JobTests : Play
     public void J12_AFullBoardEndsTheGameWithANewHighScore()
     {
         Open(1);
+        // A panel hidden earlier, as the replay does, shows again at the game over.
+        Host.Run("click \"UI Controller\" HideGameOverPanel");
         PlayUntilOver();
         var score = Board.score;
         Assert.Equal("New High Score:\n" + score, TextOf("Final Score"));

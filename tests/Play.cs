@@ -47,7 +47,7 @@ public abstract class Play
 
     protected static string Played => Find<AudioSource>("Sound Controller").played.name;
 
-    protected static bool GameOver => Find<UIController>("UI Controller").gameOverPanel.activeSelf;
+    protected static bool GameOver => Find<UIController>("UI Controller").gameOverPanel.activeInHierarchy;
 
     protected static BoardItem[] ItemsAt(float x, float y) => Engine.ActiveObjects
         .Select(o => o.GetComponent<BoardItem>())
