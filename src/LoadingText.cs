@@ -17,6 +17,12 @@ public class LoadingText : MonoBehaviour
         text = GetComponent<Text>();
     }
 
+    // Deactivating the object stops the coroutine, so the next activation starts it afresh.
+    private void OnDisable()
+    {
+        playing = false;
+    }
+
     private void Update()
     {
         if (!playing)
