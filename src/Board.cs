@@ -279,8 +279,8 @@ public class Board : MonoBehaviour
     private int ResolveBuildingPlacement(BoardItem placedBlock, Vector2 boardPoint)
     {
         //get the items placed adjacent to the placed block that have the same type of the placed block
-        var adjacentDifferentBoardItems = GetAdjacentBoardItems(placedBlock);
-        var adjacentBlocks = adjacentDifferentBoardItems.Count;
+        var adjacentSameTypeItems = GetAdjacentBoardItems(placedBlock);
+        var adjacentBlocks = adjacentSameTypeItems.Count;
         int comboScore = 0;
         
         //if we have more than two adjacent blocks of the same type
@@ -290,7 +290,7 @@ public class Board : MonoBehaviour
             
             //combining both the placed block and all the adjacent blocks (with the same block type)
             var combinedScore = 0;
-            foreach (var item in adjacentDifferentBoardItems)
+            foreach (var item in adjacentSameTypeItems)
             {
                 combinedScore += item.value;
 
