@@ -83,8 +83,8 @@ public class Board : MonoBehaviour
         floodings = new List<RoundLimitedBoardItem>();
         storms = new List<GameObject>();
         nextBlocksList = new LinkedList<BoardItem>();
-        queueTrans = transform.GetChild(0).transform;
-        blocksTrans = transform.GetChild(1).transform;
+        queueTrans = transform.GetChild(0);
+        blocksTrans = transform.GetChild(1);
     }
 
     // compute queue and storage positions and init the block queue
@@ -488,7 +488,7 @@ public class Board : MonoBehaviour
     {
         var freeCount = width * height - placedBlocks.Count;
         int maxNumberOfStorms = (int) Math.Floor(Math.Sqrt(freeCount));
-        return Mathf.RoundToInt(UnityEngine.Random.Range(0f, (float) maxNumberOfStorms));
+        return Mathf.RoundToInt(UnityEngine.Random.Range(0f, maxNumberOfStorms));
     }
 
     private void CreateStorms()
